@@ -1,0 +1,61 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Markup;
+using System.Text;
+
+namespace InstallerWPFUI
+{
+    public partial class PageEula : UserControl, IPageWithCustomCloseButton
+    {
+        public Button btnInstall;
+
+        public event RoutedEventHandler onIinstallClick;
+
+        const string eulaTitle = "This EULA covers the following DevExpress Technologies. Please read the entire EULA carefully - and go from one EULA to the next EULA in text";
+        string eulaSeparator = string.Format("{0}{0}======================================================={0}{0}", Environment.NewLine);
+
+        public PageEula()
+        {
+            InitializeComponent();
+        }
+
+        public void SetEula(string[] eulas)
+        {
+            StringBuilder eulaString = new StringBuilder();
+            eulaString.Append(string.Join(eulaSeparator, eulas));
+            EulaText = eulaString.ToString();
+        }
+
+        string EulaText
+        {
+            get
+            {
+                return this.textBoxEula.Text;
+            }
+            set
+            {
+                if (this.textBoxEula.Text == value)
+                    return;
+                this.textBoxEula.Text = value;
+                licensePresenter.Content = eulaContent;
+            }
+        }
+
+        public CloseButtonStyle GetCloseButtonStyle()
+        {
+            return CloseButtonStyle.White;
+        }
+
+        public void LockInstallButton()
+        {
+            this.btnAcceptInstall.IsEnabled = false;
+        }
+
+        private void btnAcceptInstall_Click(object sender, RoutedEventArgs e)
+        {
+            if (onIinstallClick != null)
+                onIinstallClick(this, null);
+        }
+    }
+}
