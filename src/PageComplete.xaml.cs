@@ -39,7 +39,7 @@ namespace InstallerWPFUI
 
             if (demos != null && demos.Count > 0)
             {
-                if (error != ProcessErrorType.NoErrors || (!string.IsNullOrEmpty(warnings)))
+                if (error != ProcessErrorType.None || (!string.IsNullOrEmpty(warnings)))
                     throw new Exception("PageComplete.Init check parameters: ProcessErrorType error, Dictionary<string, string> demos, string warnings");
 
                 PraparePageWithDemos(demos);
@@ -50,7 +50,7 @@ namespace InstallerWPFUI
             else
                 btnFinish.Content = Properties.Resources.pageComplete_FinishButtonContent;
 
-            if (error != ProcessErrorType.NoErrors)
+            if (error != ProcessErrorType.None)
             {
                 tbCompleteMessage.Text = "Installation failed";
                 return;

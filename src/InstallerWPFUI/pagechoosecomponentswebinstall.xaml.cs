@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using InstallerWPFUI.Helpers;
+using Helpers;
 
 namespace InstallerWPFUI {
     /// <summary>

@@ -9,7 +9,7 @@ using InstallerWPFUI.Properties;
 using System.Globalization;
 using System.Threading;
 using System.Timers;
-using InstallerWPFUI.Helpers;
+using Helpers;
 using System.Reflection;
 
 
@@ -127,7 +127,7 @@ namespace InstallerWPFUI
                 versionString = string.Empty;
             else
             {
-                double version = transferToCore.GetVersion();
+                double version = double.Parse(transferToCore.GetVersion(), CultureInfo.InvariantCulture);
                 versionString = MainHelper.GetVersionString(version);
                 pageInstall.Init(caption, versionString, transferToCore.GetInstallationAnnotation());
             }          
@@ -791,7 +791,7 @@ namespace InstallerWPFUI
                 bool isTrial = installType != InstallType.Register && installType != InstallType.Modify;
                 pageLogin.SetLogonResult(result, isTrial);
                 }));
-            if (result == LoginResult.Success)
+            if (result == LoginResult.Ok)
                 LogonSuccessGoNext();
         }
 
@@ -1083,7 +1083,7 @@ namespace InstallerWPFUI
 
             string[] preventProznessNames;
             InstallAvailability available = transferToCore.GetInstallAvailability(out preventProznessNames);
-            if (available == InstallAvailability.Ok)
+            if (available == InstallAvailability.Available)
             {
                 if (!isRegisterInstallation
                     && installType == InstallType.Install
