@@ -113,7 +113,7 @@ namespace InstallerWPFUI
         {
             try
             {
-                Process.Start((string)((Button)sender).Tag);
+                Process.Start(new ProcessStartInfo((string)((Button)sender).Tag) { UseShellExecute = true });
             }
             catch
             {

@@ -18,7 +18,7 @@ namespace InstallerWPFUI {
 
 		void hyperlink_Click(object sender, RoutedEventArgs e) {
 			try {
-				System.Diagnostics.Process.Start(this.NavigateUri);
+				System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(this.NavigateUri) { UseShellExecute = true });
 			}
 			catch {
 			}
