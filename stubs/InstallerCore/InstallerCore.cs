@@ -22,7 +22,7 @@ namespace InstallerCore {
 
 			Application application = new Application();
 			TransferToUI transferToUI = new TransferToUI();
-			transferToUI.Show(new InstallerCore(transferToUI, installState, isWebInstallation));
+			transferToUI.Show(new InstallerCore(transferToUI, installState, isWebInstallation, Array.IndexOf(args, "IDETools") > 0, Array.IndexOf(args, "ToolboxProblems") > 0));
 			application.Run();
 		}
 	}
@@ -65,6 +65,10 @@ namespace InstallerCore {
 		readonly ITransferToUI transferToUI;
 		readonly InstallState installState;
 		readonly bool isWebInstallation;
+		readonly bool isIDETools;
+		readonly bool hasToolboxProblems;
+		readonly AutoResetEvent processErrorAnswered = new AutoResetEvent(false);
+		ProcessErrorResult processErrorResult;
 		readonly List<string> log = new List<string>();
 		InstallType installType = InstallType.Install;
 		string destination = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles), "Vendor", "Components 14.2");
@@ -73,10 +77,12 @@ namespace InstallerCore {
 		bool isSubscribed;
 		string[] chosenItems = productNames;
 
-		public InstallerCore(ITransferToUI transferToUI, InstallState installState, bool isWebInstallation) {
+		public InstallerCore(ITransferToUI transferToUI, InstallState installState, bool isWebInstallation, bool isIDETools, bool hasToolboxProblems) {
 			this.transferToUI = transferToUI;
 			this.installState = installState;
 			this.isWebInstallation = isWebInstallation;
+			this.isIDETools = isIDETools;
+			this.hasToolboxProblems = hasToolboxProblems;
 		}
 
 		static int GetSize(string name) {
@@ -116,10 +122,39 @@ namespace InstallerCore {
 				if (installType != InstallType.Register) {
 					if (IsDownloadFromWeb() || isWebInstallation)
 						ReportProgress(transferToUI.SetProgressDownload);
+					if (installType != InstallType.Remove && !CreateFolders())
+						return;
 					ReportProgress(transferToUI.SetProgressInstall);
 				}
 				transferToUI.Finish();
 			}) { IsBackground = true }.Start();
+		}
+
+		bool CreateFolders() {
+			bool failed = false;
+			while (true) {
+				string message;
+				try {
+					Directory.CreateDirectory(destination);
+					foreach (string name in chosenItems)
+						Directory.CreateDirectory(Path.Combine(destination, name));
+					if (failed)
+						transferToUI.RiseProcessError(ProcessErrorType.None);
+					return true;
+				} catch (IOException e) {
+					message = e.Message;
+				} catch (UnauthorizedAccessException e) {
+					message = e.Message;
+				}
+				LogError(message);
+				failed = true;
+				transferToUI.RiseProcessError(ProcessErrorType.LocalFile);
+				processErrorAnswered.WaitOne();
+				if (processErrorResult == ProcessErrorResult.Abort) {
+					transferToUI.RiseCriticalError(message);
+					return false;
+				}
+			}
 		}
 
 		static void ReportProgress(Action<int, int> setProgress) {
@@ -228,8 +263,16 @@ namespace InstallerCore {
 		}
 
 		public void GetDemos(out string[] names, out string[] paths) {
-			names = new string[0];
-			paths = new string[0];
+			List<string> demoNames = new List<string>();
+			List<string> demoPaths = new List<string>();
+			if (isWebInstallation)
+				foreach (string name in chosenItems)
+					if (Enum.IsDefined(typeof(TrialPartType), name)) {
+						demoNames.Add(name + " Demos");
+						demoPaths.Add(Path.Combine(destination, name));
+					}
+			names = demoNames.ToArray();
+			paths = demoPaths.ToArray();
 		}
 
 		public string GetProcessErrors() {
@@ -245,11 +288,11 @@ namespace InstallerCore {
 		}
 
 		public bool IsIDEToolsInstallation() {
-			return false;
+			return isIDETools;
 		}
 
 		public bool HasToolboxProblems() {
-			return false;
+			return hasToolboxProblems;
 		}
 
 		public bool IsFewMemory(out string gBytes) {
@@ -305,6 +348,8 @@ namespace InstallerCore {
 		}
 
 		public void RiseProcessErrorResult(ProcessErrorResult result) {
+			processErrorResult = result;
+			processErrorAnswered.Set();
 		}
 	}
 }
