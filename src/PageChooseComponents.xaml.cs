@@ -103,7 +103,7 @@ namespace InstallerWPFUI
 
                         if (!dxComponent.IsInstalled.Value)
                         {
-                            if (dxComponent.IsRegistered)
+                            if (!dxComponent.IsRegistered)
                                 isInstalledAllTrial = false;
                             else
                                 isInstalledAllRegister = false;
