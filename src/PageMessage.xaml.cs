@@ -5,7 +5,7 @@ using Helpers;
 
 namespace InstallerWPFUI {
 	/// <summary>
-	/// Interaction logic for PageError.xaml
+	/// Interaction logic for PageMessage.xaml
 	/// </summary>
 	public partial class PageMessage : UserControl {
 		public event RoutedEventHandler onExitClick;

@@ -8,7 +8,7 @@ using Helpers;
 
 namespace InstallerWPFUI {
     /// <summary>
-    /// Логика взаимодействия для pagechoosecomponentswebinstall.xaml
+    /// Логика взаимодействия для PageChooseComponentsWebInstall.xaml
     /// </summary>
     public partial class PageChooseComponentsWebInstall : UserControl {
 
