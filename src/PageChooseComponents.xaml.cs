@@ -311,11 +311,11 @@ namespace InstallerWPFUI
             gridTextCaption.Visibility = (isShowButtons) ? Visibility.Hidden : Visibility.Visible;
         }
 
-        void CheckUncheckComponents(bool isRegiserOnly)
+        void CheckUncheckComponents(bool isRegisterOnly)
         {
             foreach (CheckBox checkBox in wpComponents.Children)
             {
-                if ((isRegiserOnly && ((dxItemsDisplayList[(string)checkBox.Tag] & DXItemFlags.Registered) != DXItemFlags.Registered)) ||
+                if ((isRegisterOnly && ((dxItemsDisplayList[(string)checkBox.Tag] & DXItemFlags.Registered) != DXItemFlags.Registered)) ||
                     ((dxItemsDisplayList[(string)checkBox.Tag] & DXItemFlags.Disabled) == DXItemFlags.Disabled))
                 {
                     checkBox.Content = GetCheckBoxContent((string)checkBox.Tag, false);

@@ -73,9 +73,9 @@ namespace InstallerWPFUI {
             for (int i = 0; i < products.Length; i++) {
                 DxProduct product = products[i];
                 if(!(product.Tag is TrialPartType))
-                    throw new InvalidOperationException("PageChooseInstallPartsUSA.Init DxProduct.Tag not TrialPartType");
+                    throw new InvalidOperationException("PageChooseComponentsWebInstall.Init DxProduct.Tag not TrialPartType");
                 if(products.Length != 3)
-                    throw new InvalidOperationException("PageChooseInstallPartsUSA.Init DxProduct.Count != 3");
+                    throw new InvalidOperationException("PageChooseComponentsWebInstall.Init DxProduct.Count != 3");
 
                 TrialPartType currentProductType = (TrialPartType) product.Tag;
                 CheckBox currentCheckBoxProduct = null;
@@ -185,14 +185,14 @@ namespace InstallerWPFUI {
 
         private void cbPart_CheckedChanged(object sender, RoutedEventArgs e) {
             if(!isInitialized) return;
-            bool isNextButtonVisibile = 
+            bool isNextButtonVisible = 
                 (cbDXT.IsChecked.Value && cbDXT.IsEnabled) || 
                 (cbDXP.IsChecked.Value && cbDXP.IsEnabled) ||
                 (cbCodeRush.IsChecked.Value && cbCodeRush.IsEnabled);
-            VisibilityHelper.SetIsVisible(btnNext, isNextButtonVisibile);
+            VisibilityHelper.SetIsVisible(btnNext, isNextButtonVisible);
         }
 
-        private void SetbtnNextVisbility(bool isVisible) {
+        private void SetBtnNextVisibility(bool isVisible) {
             btnNext.IsEnabled = isVisible;
             VisibilityHelper.SetIsVisible(btnNext, isVisible);
         }

@@ -42,7 +42,7 @@ namespace InstallerWPFUI
                 if (error != ProcessErrorType.None || (!string.IsNullOrEmpty(warnings)))
                     throw new Exception("PageComplete.Init check parameters: ProcessErrorType error, Dictionary<string, string> demos, string warnings");
 
-                PraparePageWithDemos(demos);
+                PreparePageWithDemos(demos);
             }
 
             if (installType == InstallType.Remove)
@@ -84,15 +84,15 @@ namespace InstallerWPFUI
                 ShowWarnings(warnings);
         }
 
-        private void PraparePageWithDemos(Dictionary<string, string> demos)
+        private void PreparePageWithDemos(Dictionary<string, string> demos)
         {
             if (demos.Count > 2)
-                throw new Exception("PageComplete.PraparePageWithDemos - Demos max count 2!");
+                throw new Exception("PageComplete.PreparePageWithDemos - Demos max count 2!");
 
             rowDefinitionMainTitle.Height = new GridLength(1, GridUnitType.Auto);
 
             textBlockDemosTitle.Visibility = System.Windows.Visibility.Visible;
-            panelDeomsButtons.Visibility = System.Windows.Visibility.Visible;
+            panelDemosButtons.Visibility = System.Windows.Visibility.Visible;
 
             TextBlock[] demoButtons = new TextBlock[] { btnDemo1Text, btnDemo2Text };
             Button button;

@@ -8,7 +8,7 @@ namespace InstallerWPFUI
     /// </summary>
     public partial class PageDestination : UserControl, IPageWithCustomCloseButton
     {
-        public event RoutedEventHandler onIinstallClick;
+        public event RoutedEventHandler onInstallClick;
 
         private string invalidStateWord;
         private CloseButtonStyle closeButtonStyle;
@@ -22,7 +22,7 @@ namespace InstallerWPFUI
         public PageDestination()
         {
             InitializeComponent();
-            pageEula.onIinstallClick += new RoutedEventHandler(pageEula_onIinstallClick);
+            pageEula.onInstallClick += new RoutedEventHandler(pageEula_onInstallClick);
             closeButtonStyle = CloseButtonStyle.Silver;
         }
 
@@ -32,7 +32,7 @@ namespace InstallerWPFUI
         }
 
 
-        void pageEula_onIinstallClick(object sender, RoutedEventArgs e)
+        void pageEula_onInstallClick(object sender, RoutedEventArgs e)
         {
             if (string.IsNullOrEmpty(tbDestination.Text))
             {
@@ -48,9 +48,9 @@ namespace InstallerWPFUI
                 {
                     tbDestination.Tag = string.Empty;
                 }
-                if (onIinstallClick != null)
+                if (onInstallClick != null)
                 {
-                    onIinstallClick(this, null);
+                    onInstallClick(this, null);
                 }
             }
         }

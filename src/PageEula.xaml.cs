@@ -10,7 +10,7 @@ namespace InstallerWPFUI
     {
         public Button btnInstall;
 
-        public event RoutedEventHandler onIinstallClick;
+        public event RoutedEventHandler onInstallClick;
 
         const string eulaTitle = "This EULA covers the following DevExpress Technologies. Please read the entire EULA carefully - and go from one EULA to the next EULA in text";
         string eulaSeparator = string.Format("{0}{0}======================================================={0}{0}", Environment.NewLine);
@@ -54,8 +54,8 @@ namespace InstallerWPFUI
 
         private void btnAcceptInstall_Click(object sender, RoutedEventArgs e)
         {
-            if (onIinstallClick != null)
-                onIinstallClick(this, null);
+            if (onInstallClick != null)
+                onInstallClick(this, null);
         }
     }
 }

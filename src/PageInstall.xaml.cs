@@ -38,7 +38,7 @@ namespace InstallerWPFUI
             btnInstallRegister.IsEnabled = false;
         }
 
-        void btnChangeOptions_Click(object sender, RoutedEventArgs e)
+        void btnInstallRegister_Click(object sender, RoutedEventArgs e)
         {
             if (onInstallRegisterClick != null)
             {
@@ -46,7 +46,7 @@ namespace InstallerWPFUI
             }
         }
 
-        void btnInstall_Click(object sender, RoutedEventArgs e)
+        void btnInstallTrial_Click(object sender, RoutedEventArgs e)
         {
             if (onInstallTrialClick != null)
             {

@@ -62,7 +62,7 @@ namespace InstallerWPFUI
         PageSubscribe pageSubscribe;
         PageChooseComponents pageChooseComponents;
         PageChooseComponentsAdvanced pageChooseComponentsAdvanced;
-        PageChooseComponentsWebInstall pagePageChooseComponentsWebInstall;
+        PageChooseComponentsWebInstall pageChooseComponentsWebInstall;
         PageRegisterManually pageRegisterManually;
         PageQuestion pageQuestion;
         PageMessage pageError;
@@ -139,7 +139,7 @@ namespace InstallerWPFUI
             pageUpdate.onUpdateClick += new RoutedEventHandler(pageUpdate_onUpdateClick);
 
             pageDestination = new PageDestination();
-            pageDestination.onIinstallClick += new RoutedEventHandler(pageDestination_installClick);
+            pageDestination.onInstallClick += new RoutedEventHandler(pageDestination_installClick);
 
             pageComplete = new PageComplete();
             pageComplete.IsEnabled = false;
@@ -169,8 +169,8 @@ namespace InstallerWPFUI
             pageSubscribe = new PageSubscribe();
             pageSubscribe.onNextClick += new RoutedEventHandler(pageSubscribe_onNextClick);
 
-            pagePageChooseComponentsWebInstall = new PageChooseComponentsWebInstall();
-            pagePageChooseComponentsWebInstall.onNextClick += new RoutedEventHandler(pageChooseComponentsWebInstall_onNextClick);
+            pageChooseComponentsWebInstall = new PageChooseComponentsWebInstall();
+            pageChooseComponentsWebInstall.onNextClick += new RoutedEventHandler(pageChooseComponentsWebInstall_onNextClick);
 
 
 
@@ -182,7 +182,7 @@ namespace InstallerWPFUI
             mainGrid.Children.Add(pageQuestion);
 
             pageError = new PageMessage();
-            pageError.onExitClick += new RoutedEventHandler(pageArchiveDead_btnExit_Click);
+            pageError.onExitClick += new RoutedEventHandler(pageError_onExitClick);
             pageError.IsEnabled = false;
             VisibilityHelper.SetIsVisible(pageError, false);
             mainGrid.Children.Add(pageError);
@@ -207,7 +207,7 @@ namespace InstallerWPFUI
             }
 
             pageEula = new PageEula();
-            pageEula.onIinstallClick += new RoutedEventHandler(pageEula_onInstallClick);
+            pageEula.onInstallClick += new RoutedEventHandler(pageEula_onInstallClick);
             #endregion
             //Показ первой страницы
             if (isWebInstallation)
@@ -359,7 +359,7 @@ namespace InstallerWPFUI
         }));
         }
 
-        void pageArchiveDead_btnExit_Click(object sender, RoutedEventArgs e)
+        void pageError_onExitClick(object sender, RoutedEventArgs e)
         {
             DoFinish();
             Close();
@@ -815,11 +815,11 @@ namespace InstallerWPFUI
             {
                 string productName = productNames[i];
                 string displayName;
-                bool isSingle;
+                bool isProductRegistered;
                 bool isProductDisabled;
                 string[] componentNames;
                 string disabledProductMessage = string.Empty;
-                transferToCore.GetProduct(productName, out displayName, out isProductDisabled, out isSingle, out componentNames);
+                transferToCore.GetProduct(productName, out displayName, out isProductDisabled, out isProductRegistered, out componentNames);
                 DxComponent[] components;
                 bool isHasComponents = componentNames != null && componentNames.Length > 0;
                 if (isProductDisabled)
@@ -831,20 +831,20 @@ namespace InstallerWPFUI
                     {
                         string componentName = componentNames[j];
                         string componentDisplayName;
-                        bool isSourceZip;
+                        bool isComponentRegistered;
                         bool isComponentDisabled;
                         string disabledComponentMessage = string.Empty;
                         transferToCore.GetComponent(productName, componentName,
-                            out componentDisplayName, out isComponentDisabled, out isSourceZip);
+                            out componentDisplayName, out isComponentDisabled, out isComponentRegistered);
                         if (isComponentDisabled || isProductDisabled)
                             disabledComponentMessage = transferToCore.GetDisabledItemMessage(componentName);
-                        components[j] = new DxComponent(componentName, componentDisplayName, isSourceZip, isComponentDisabled, disabledComponentMessage);
+                        components[j] = new DxComponent(componentName, componentDisplayName, isComponentRegistered, isComponentDisabled, disabledComponentMessage);
                         components[j].IsInstalled = transferToCore.IsInstalled(componentName);
                     }
                 }
                 else
                     components = null;
-                products[i] = new DxProduct(productName, displayName, isSingle, isProductDisabled, disabledProductMessage, components);
+                products[i] = new DxProduct(productName, displayName, isProductRegistered, isProductDisabled, disabledProductMessage, components);
                 products[i].IsInstalled = transferToCore.IsInstalled(productName);
             }
             return products;
@@ -942,23 +942,23 @@ namespace InstallerWPFUI
             int[] productsSize = new int[3];
             products[0] = GetTrialPartProduct(
                 TrialPartType.DXperience, 
-                pagePageChooseComponentsWebInstall.AllComponents[TrialPartType.DXperience].ToArray(), out productsSize[0]);
+                pageChooseComponentsWebInstall.AllComponents[TrialPartType.DXperience].ToArray(), out productsSize[0]);
 
             products[1] = GetTrialPartProduct(
                 TrialPartType.DXTREME,
-                pagePageChooseComponentsWebInstall.AllComponents[TrialPartType.DXTREME].ToArray(), out productsSize[1]);
+                pageChooseComponentsWebInstall.AllComponents[TrialPartType.DXTREME].ToArray(), out productsSize[1]);
 
             products[2] = GetTrialPartProduct(
                 TrialPartType.CodeRush,
-                pagePageChooseComponentsWebInstall.AllComponents[TrialPartType.CodeRush].ToArray(), out productsSize[2]);
+                pageChooseComponentsWebInstall.AllComponents[TrialPartType.CodeRush].ToArray(), out productsSize[2]);
 
-            pagePageChooseComponentsWebInstall.Init(products, productsSize);
-            ViewPage(pagePageChooseComponentsWebInstall);
+            pageChooseComponentsWebInstall.Init(products, productsSize);
+            ViewPage(pageChooseComponentsWebInstall);
         }
 
         void pageChooseComponentsWebInstall_onNextClick(object sender, RoutedEventArgs e)
         {
-            var selectedProducts = pagePageChooseComponentsWebInstall.GetSelectedProducts();
+            var selectedProducts = pageChooseComponentsWebInstall.GetSelectedProducts();
             string[] selectedComponents = new string[] { };
             ViewEulaOrDestinationRegistered(selectedProducts, selectedComponents, true, true);
         }
@@ -1081,8 +1081,8 @@ namespace InstallerWPFUI
         {
             StopBackNavigation();
 
-            string[] preventProznessNames;
-            InstallAvailability available = transferToCore.GetInstallAvailability(out preventProznessNames);
+            string[] preventProcessNames;
+            InstallAvailability available = transferToCore.GetInstallAvailability(out preventProcessNames);
             if (available == InstallAvailability.Available)
             {
                 if (!isRegisterInstallation
@@ -1097,7 +1097,7 @@ namespace InstallerWPFUI
             }
             if (available == InstallAvailability.PreventProcesses)
             {
-                ViewPagePreventProcesses(preventProznessNames);
+                ViewPagePreventProcesses(preventProcessNames);
                 return;
             }
         }
