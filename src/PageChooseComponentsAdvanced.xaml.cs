@@ -72,7 +72,7 @@ namespace InstallerWPFUI {
 				}
 
 				if (child.IsChecked == true) {
-					checkedProducts.Add((string)productNames[i]);
+					checkedProducts.Add(productNames[i]);
 				}
 			}
 

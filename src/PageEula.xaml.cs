@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
-using System.Text;
 
 namespace InstallerWPFUI
 {
@@ -22,9 +21,7 @@ namespace InstallerWPFUI
 
         public void SetEula(string[] eulas)
         {
-            StringBuilder eulaString = new StringBuilder();
-            eulaString.Append(string.Join(eulaSeparator, eulas));
-            EulaText = eulaString.ToString();
+            EulaText = string.Join(eulaSeparator, eulas);
         }
 
         string EulaText
