@@ -108,7 +108,6 @@ namespace InstallerWPFUI {
                     SetProductDisabled(product, product.IsInstalled.Value, currentCheckBoxProduct, currentProductImage);
                 }
                 else {
-                    isAvailableProductExist = true;
                     if (changeCheckedState) 
                         currentCheckBoxProduct.IsChecked = true;
                 }
@@ -134,6 +133,8 @@ namespace InstallerWPFUI {
                 if(hasEnabledWebProduct || hasWebProductInstalled) {
                     SetProductDisabled(product, hasWebProductInstalled, currentCheckBoxProduct, currentProductImage);
                 }
+                else if(!isDisabledOrInstalled)
+                    isAvailableProductExist = true;
 
                 foreach(DxComponent component in product.Components) {
                     if(!component.IsDisabled && !product.IsDisabled) {

@@ -16,7 +16,7 @@ namespace Helpers
 
         public static bool GetIsVisible(FrameworkElement d)
         {
-            return (bool)d.GetValue(IsVisibleProperty);
+            return (bool?)d.GetValue(IsVisibleProperty) ?? false;
         }
 
         public static void SetIsVisible(FrameworkElement d, bool v)
